@@ -98,7 +98,8 @@ namespace LCT.DataManager.XcenterTransferStation
 
                         // Monitor data sending is paused before the send. Every path that follows
                         // must resume it under the same CLASSNAME key: the completion callback
-                        // when the send starts, or the failure branch below when it does not.
+                        // when the send starts, the failure branch below when it does not, or the
+                        // catch block when the send throws.
                         MonitorClient.Instance().StopMonitorDataSend(CLASSNAME);
                         // The callback reports success or code "13" as an AirControl_02 event and
                         // resumes monitor sending. It closes over args.Package, so the event goes
@@ -159,7 +160,11 @@ namespace LCT.DataManager.XcenterTransferStation
                 // raw data. A failed reply then goes out carrying the package method. For
                 // AirControl and HardwareUpgrade, a success reply may already have been sent
                 // before the exception.
-                SystemLogCtrl.Error(string.Format("TransferStation >> Xcenter_XcenterEvent >> 响应数据异常[{0}]！{1}", data.ToString(), ex));
+                SystemLogCtrl.Error(string.Format("TransferStation >> Xcenter_XcenterEvent >> 响应数据异常[{0}]！{1}", data, ex));
+                if (args.MessageType == Service.MessageCommonXcenter.Model.XcenterMessageType.AirControl)
+                {
+                    MonitorClient.Instance().ResumeMonitorDataSend(CLASSNAME);
+                }
                 ReturnResult(args.Package, new Service.MessageCommonXcenter.Model.TreatmentResult(false, "接收数据异常[" + args.Package.Method + "]"));
             }
         }

@@ -106,6 +106,15 @@ namespace TransferStationTests
             Assert.Equal(commPort == "COM1", log.Contains("resumed by XcenterUpdate, still paused by 0"));
         }
 
+        [Fact]
+        public void AirControlSendThatThrowsResumesMonitorDataSend()
+        {
+            string[] lines = Receive("AirControl", "COM1", "");
+
+            Assert.StartsWith(Line("response", "AirControl", "COM1", false, "接收数据异常[AirControl]"), lines[1]);
+            Assert.Contains("resumed by XcenterUpdate, still paused by 0", log);
+        }
+
         [Theory]
         [InlineData(true)]
         [InlineData(false)]
@@ -124,11 +133,12 @@ namespace TransferStationTests
         }
 
         [Theory]
-        [InlineData("Correction", true, "")]
-        [InlineData("BrightAdjust", false, "接收数据异常[BrightAdjust]")]
-        public void PackageIsAnswered(string method, bool valid, string error)
+        [InlineData("Correction", true, null, "")]
+        [InlineData("BrightAdjust", false, "not json", "接收数据异常[BrightAdjust]")]
+        [InlineData("Correction", false, null, "接收数据异常[Correction]")]
+        public void PackageIsAnswered(string method, bool valid, string invalidData, string error)
         {
-            string[] lines = Receive(method, "COM1", valid ? new { ScreenId = "S1" } : "not json");
+            string[] lines = Receive(method, "COM1", valid ? new { ScreenId = "S1" } : invalidData);
 
             Assert.StartsWith(Line("response", method, "COM1", valid, error), Assert.Single(lines));
         }
