@@ -84,7 +84,7 @@ namespace LCT.Service.MessageCommonXcenter.Model
         {
             Data = result.ResultStatus;
             Error = result.Message;
-            Timestamp = (long)(DateTimeOffset.UtcNow - new DateTimeOffset(1970, 1, 1, 0, 0, 0, TimeSpan.Zero)).TotalSeconds;
+            Timestamp = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
         }
     }
 }
