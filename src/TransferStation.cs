@@ -1,6 +1,6 @@
 using System;
 using BLL = LCT.Service.BaseLibXcenter.BLL;
-using Model2 = LCT.Service.BaseLibXcenter.Model;
+using BaseLibModel = LCT.Service.BaseLibXcenter.Model;
 using Newtonsoft.Json;
 using Nova.Monitoring.XcenterDispatcher;
 using Nova.LCT.GigabitSystem.Log;
@@ -34,7 +34,7 @@ namespace LCT.DataManager.XcenterTransferStation
             BLL.XcenterContext.InitStub();
             // The handler is attached after InitStub and detached before TerminateStub, so no
             // event arrives while the stub is not running.
-            BLL.XcenterContext.XcenterEvent += new Model2.XcenterEventHandler(Xcenter_XcenterEvent);
+            BLL.XcenterContext.XcenterEvent += new BaseLibModel.XcenterEventHandler(Xcenter_XcenterEvent);
         }
 
         /// <summary>
@@ -42,14 +42,14 @@ namespace LCT.DataManager.XcenterTransferStation
         /// </summary>
         public void TerminateTransferStation()
         {
-            BLL.XcenterContext.XcenterEvent -= new Model2.XcenterEventHandler(Xcenter_XcenterEvent);
+            BLL.XcenterContext.XcenterEvent -= new BaseLibModel.XcenterEventHandler(Xcenter_XcenterEvent);
             BLL.XcenterContext.TerminateStub();
         }
 
         /// <summary>
         /// 整卡收到处理请求
         /// </summary>
-        private void Xcenter_XcenterEvent(Object sender, Model2.XcenterEventArgs args)
+        private void Xcenter_XcenterEvent(Object sender, BaseLibModel.XcenterEventArgs args)
         {
             Object data = args.Package.Data;
             // Every incoming message type is logged at error level, so these entries record
